@@ -1,8 +1,5 @@
 using System;
 using System.Windows.Forms;
-using LANNOTRA.ICP_7000;
-using LANNOTRA.I_87K;
-using LANNOTRA.ICP_8000;
 using Protocol;
 
 namespace LANNOTRA
