@@ -154,4 +154,25 @@ public class ChCJCCtrlTests
         }
         Assert.Equal("Exception at GetChCJCOffset;InitAI failed ;", titles);
     }
+
+    [Fact]
+    public void StepRoundsOn19Models()
+    {
+        CIO io = Connect("87019R", 1, 1);
+        CmdDebug status = new CmdDebug("test");
+        AIProtocol.SetCJCOffset(io, ref status, 0, 13);
+        ChCJCCtrl ctrl = new ChCJCCtrl(io, false);
+
+        Assert.Equal("+0.23", Click(ctrl, "CP0", 1));
+        Assert.Equal(23, line.Counts[0]);
+    }
+
+    [Fact]
+    public void PastTenChannelsTheSecondColumnStartsAtTheTop()
+    {
+        ChCJCCtrl ctrl = new ChCJCCtrl(Connect("87019R", 16, 16), false);
+
+        Assert.Equal(ctrl.Controls["CJC0"].Top, ctrl.Controls["CJC8"].Top);
+        Assert.True(ctrl.Controls["CJC8"].Left > ctrl.Controls["CJC0"].Left);
+    }
 }

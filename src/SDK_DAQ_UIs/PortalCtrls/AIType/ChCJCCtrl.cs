@@ -66,7 +66,7 @@ namespace LANNOTRA
                     this.txtCHCJC[i].Height = 20;
                     this.txtCHCJC[i].Name = "CJC" + i;
                     this.txtCHCJC[i].Text = "+00.00";
-                    this.txtCHCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i * xOffset));
+                    this.txtCHCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i % colCount) * xOffset);
                     this.Controls.Add(this.txtCHCJC[i]);
 
                     x += this.txtCHCJC[i].Width + 5;
@@ -77,7 +77,7 @@ namespace LANNOTRA
                     this.upCJC[i].Tag = i;
                     this.upCJC[i].Text = "+";
                     this.upCJC[i].Font = new System.Drawing.Font("Arial", 7f);
-                    this.upCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i * xOffset));
+                    this.upCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i % colCount) * xOffset);
                     this.Controls.Add(this.upCJC[i]);
                     this.upCJC[i].Click += new EventHandler(upEvent);
 
@@ -88,7 +88,7 @@ namespace LANNOTRA
                     this.downCJC[i].Text = "-";
                     this.downCJC[i].Font = new System.Drawing.Font("Arial", 7f);
                     this.downCJC[i].Tag = i;
-                    this.downCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex + 20, y + (i * xOffset));
+                    this.downCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex + 20, y + (i % colCount) * xOffset);
                     this.Controls.Add(this.downCJC[i]);
                     this.downCJC[i].Click += new EventHandler(dwonEvent);
 
@@ -151,9 +151,9 @@ namespace LANNOTRA
             else if (ID.IndexOf("19") >= 0)
             {
                 if (cjcOffset > 0)
-                    error = AIProtocol.SetCJCOffset(gIO, ref status, chIndex, (short)(cjcOffset * 100));
+                    error = AIProtocol.SetCJCOffset(gIO, ref status, chIndex, (short)((cjcOffset + 0.005) * 100));
                 else
-                    error = AIProtocol.SetCJCOffset(gIO, ref status, chIndex, (short)(cjcOffset * 100));
+                    error = AIProtocol.SetCJCOffset(gIO, ref status, chIndex, (short)((cjcOffset - 0.005) * 100));
             }
 
             return error;
