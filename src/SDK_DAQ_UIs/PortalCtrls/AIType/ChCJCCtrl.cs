@@ -90,7 +90,7 @@ namespace LANNOTRA
                     this.downCJC[i].Tag = i;
                     this.downCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex + 20, y + (i % colCount) * xOffset);
                     this.Controls.Add(this.downCJC[i]);
-                    this.downCJC[i].Click += new EventHandler(dwonEvent);
+                    this.downCJC[i].Click += new EventHandler(downEvent);
 
                     if ((gIO.module.ru87K & gIO.module.autoConfig) && gIO.isOffline == false)
                     {
@@ -121,7 +121,7 @@ namespace LANNOTRA
             if (error == 0) error = this.GetChCJCOffset(index);
         }
 
-        private void dwonEvent(object sender, EventArgs e)
+        private void downEvent(object sender, EventArgs e)
         {
             float offset = 0.0f;
             short error = 0;
