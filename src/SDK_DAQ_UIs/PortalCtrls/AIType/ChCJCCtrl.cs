@@ -117,7 +117,7 @@ namespace LANNOTRA
             offset = Utility.Str2Float(this.txtCHCJC[index].Text);
             offset += 0.1f;
             if (offset >= 40.0f) offset = 40.0f;
-            error = this.SetChCJCOffset(index, (float)offset);
+            error = this.SetChCJCOffset(index, offset);
             if (error == 0) error = this.GetChCJCOffset(index);
         }
 
@@ -129,7 +129,7 @@ namespace LANNOTRA
             offset = Utility.Str2Float(this.txtCHCJC[index].Text);
             offset -= 0.1f;
             if (offset < -40.0f) offset = -40.0f;
-            error = this.SetChCJCOffset(index, (float)offset);
+            error = this.SetChCJCOffset(index, offset);
             if (error == 0) error = this.GetChCJCOffset(index);
         }
 
