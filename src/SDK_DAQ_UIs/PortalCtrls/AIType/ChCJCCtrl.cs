@@ -208,7 +208,6 @@ namespace LANNOTRA
         {
             short error = 0;
             float iCJCDataRange = 0.0f;
-            string ID = gIO.module.ID;
             CmdDebug status = new CmdDebug("GetChCJC");
 
             try
