@@ -207,15 +207,15 @@ namespace LANNOTRA
         public short GetChCJCOffset(short chIndex)
         {
             short error = 0;
-            float iCJCDataRange = 0.0f;
+            float cjcOffset = 0.0f;
             CmdDebug status = new CmdDebug("GetChCJC");
 
             try
             {
-                error = AIProtocol.GetCJCOffset(gIO, ref status, chIndex, ref iCJCDataRange);
+                error = AIProtocol.GetCJCOffset(gIO, ref status, chIndex, ref cjcOffset);
 
                 if (error == 0)
-                    this.txtCHCJC[chIndex].Text = LANNOTRA.Utility.Float2Str(iCJCDataRange, 1, 2);
+                    this.txtCHCJC[chIndex].Text = LANNOTRA.Utility.Float2Str(cjcOffset, 1, 2);
             }
             catch (Exception ex)
             {
