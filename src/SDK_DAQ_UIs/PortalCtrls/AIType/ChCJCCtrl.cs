@@ -40,8 +40,8 @@ namespace LANNOTRA
         {
             try
             {
-                int xIndex = 330;
-                int xOffset = 30;
+                int colWidth = 330;
+                int rowHeight = 30;
                 int colCount = 0;
                 int x = 20;
                 int y = 18;
@@ -54,9 +54,9 @@ namespace LANNOTRA
                     colCount = aiCh / 2;
 
                 if (aiCh == 10 || aiCh == 20)
-                    xOffset = 27;
+                    rowHeight = 27;
                 else
-                    xOffset = 30;
+                    rowHeight = 30;
 
                 for (int i = 0; i < aiCh; ++i)
                 {
@@ -66,7 +66,7 @@ namespace LANNOTRA
                     this.txtCHCJC[i].Height = 20;
                     this.txtCHCJC[i].Name = "CJC" + i;
                     this.txtCHCJC[i].Text = "+00.00";
-                    this.txtCHCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i % colCount) * xOffset);
+                    this.txtCHCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * colWidth, y + (i % colCount) * rowHeight);
                     this.Controls.Add(this.txtCHCJC[i]);
 
                     x += this.txtCHCJC[i].Width + 5;
@@ -77,7 +77,7 @@ namespace LANNOTRA
                     this.upCJC[i].Tag = i;
                     this.upCJC[i].Text = "+";
                     this.upCJC[i].Font = new System.Drawing.Font("Arial", 7f);
-                    this.upCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex, y + (i % colCount) * xOffset);
+                    this.upCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * colWidth, y + (i % colCount) * rowHeight);
                     this.Controls.Add(this.upCJC[i]);
                     this.upCJC[i].Click += new EventHandler(upEvent);
 
@@ -88,7 +88,7 @@ namespace LANNOTRA
                     this.downCJC[i].Text = "-";
                     this.downCJC[i].Font = new System.Drawing.Font("Arial", 7f);
                     this.downCJC[i].Tag = i;
-                    this.downCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * xIndex + 20, y + (i % colCount) * xOffset);
+                    this.downCJC[i].Location = new System.Drawing.Point(x + (i / colCount) * colWidth + 20, y + (i % colCount) * rowHeight);
                     this.Controls.Add(this.downCJC[i]);
                     this.downCJC[i].Click += new EventHandler(downEvent);
 
